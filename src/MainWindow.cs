@@ -121,7 +121,7 @@ namespace TELLAFEN.PhotoView
                         }
                         else if (vm.ImageAngle == 0 || extension.Equals(".gif", StringComparison.CurrentCultureIgnoreCase))
                         {
-                            System.IO.File.Copy(vm.CurrentImage, save.FileName);
+                            System.IO.File.Copy(vm.CurrentImage, save.FileName, true);
                         }
                         else
                         {
@@ -138,9 +138,9 @@ namespace TELLAFEN.PhotoView
                 }
                 else if (obj == "gif")
                 {
-                    // Frame export runs only when the current image ends in lower-case ".gif",
-                    // because the comparison is case sensitive; any other image does nothing.
-                    if (System.IO.Path.GetExtension(vm.CurrentImage).Equals(".gif"))
+                    // Frame export runs only when the current image is a GIF, in any case; any
+                    // other image does nothing.
+                    if (System.IO.Path.GetExtension(vm.CurrentImage).Equals(".gif", StringComparison.CurrentCultureIgnoreCase))
                     {
                         // Any failure while decoding or writing frames is caught, and the export
                         // stops without notice.
@@ -314,11 +314,11 @@ namespace TELLAFEN.PhotoView
             double scaleX = vm.ImageScaleX;
             double scaleY = vm.ImageScaleY;
 
-            double newScaleX = 0;
-            double newScaleY = 0;
+            double newScaleX = scaleX;
+            double newScaleY = scaleY;
             double add = 0.1;
             // A wheel notch of 120 steps both scales up by 0.1, and a notch of -120 steps them
-            // down by 0.1.
+            // down by 0.1; any other delta leaves them as they are.
             if (e.Delta == -120)
             {
                 newScaleX = scaleX + (add * -1);
@@ -367,9 +367,8 @@ namespace TELLAFEN.PhotoView
             var extension = System.IO.Path.GetExtension(file);
             string[] exts = { ".bmp", ".gif", ".jpg", ".jpeg", ".png", ".ico", ".psd" };
 
-            // Array.Contains compares exactly, so an upper-case extension such as ".JPG" is
-            // rejected.
-            if (exts.Contains(extension))
+            // Case is ignored, so an upper-case extension such as ".JPG" is taken too.
+            if (exts.Contains(extension, StringComparer.CurrentCultureIgnoreCase))
             {
                 if (System.IO.File.Exists(file))
                 {
@@ -442,11 +441,11 @@ namespace TELLAFEN.PhotoView
                     vm.ImageList.Clear();
 
 
-                // Only the top folder is scanned, and EndsWith is case sensitive, so a file named
-                // A.JPG is left out.
+                // Only the top folder is scanned; endings are compared ignoring case, so a file
+                // named A.JPG is listed too.
                 var list = System.IO.Directory
                 .GetFiles(dir, "*.*", System.IO.SearchOption.TopDirectoryOnly)
-                .Where(T => T.EndsWith(".jpg") || T.EndsWith(".jpeg") || T.EndsWith(".gif") || T.EndsWith(".bmp") || T.EndsWith(".png") || T.EndsWith(".ico") || T.EndsWith(".psd"))
+                .Where(T => new[] { ".jpg", ".jpeg", ".gif", ".bmp", ".png", ".ico", ".psd" }.Any(E => T.EndsWith(E, StringComparison.CurrentCultureIgnoreCase)))
                 .Select(T => new Model.ImageInfo()
                 {
                     Name = System.IO.Path.GetFileName(T),
@@ -462,8 +461,8 @@ namespace TELLAFEN.PhotoView
                 loadImageThread = new System.Threading.Thread(() =>
                  {
                      // The start item is found by file name. If the opened file is not in the
-                     // list, for example because its extension is upper case, the loader ends
-                     // without setting any thumbnail.
+                     // list, for example because its extension is not a listed one, the loader
+                     // ends without setting any thumbnail.
                      var _fileName = System.IO.Path.GetFileName(path);
 
                      var fileInfo = list.FirstOrDefault(T => T.Name == _fileName);

@@ -23,7 +23,7 @@ namespace TELLAFEN.PhotoView.Controls
         public bool IsAnimate { get; set; }
 
         [DllImport("gdi32.dll", EntryPoint = "DeleteObject", CharSet = CharSet.Auto, SetLastError = true)]
-        private static extern bool DeleteObject(IntPtr hObject);
+        internal static extern bool DeleteObject(IntPtr hObject);
         public string DataSource
         {
             get { return (string)GetValue(DataSourceDependencyProperty); }

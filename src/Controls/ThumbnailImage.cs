@@ -54,9 +54,11 @@ namespace TELLAFEN.PhotoView.Controls
                         // The abort callback always returns true and is required by the API; it is
                         // not called for a full thumbnail.
                         var thumBitmap = bitmap.GetThumbnailImage(Convert.ToInt32(img.Width), Convert.ToInt32(img.Height), () => true, IntPtr.Zero);
-                        // The HBITMAP from GetHbitmap is handed to WPF and not passed to
-                        // DeleteObject here.
-                        var tBitmapSource = Imaging.CreateBitmapSourceFromHBitmap(((Bitmap)thumBitmap).GetHbitmap(), IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+                        // WPF copies the pixels, so the HBITMAP from GetHbitmap is deleted after
+                        // use.
+                        var hBitmap = ((Bitmap)thumBitmap).GetHbitmap();
+                        var tBitmapSource = Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+                        ExtensionImage.DeleteObject(hBitmap);
                         img.Source = tBitmapSource;
                         thumBitmap.Dispose();
                     }
@@ -72,7 +74,9 @@ namespace TELLAFEN.PhotoView.Controls
                         if (double.IsNaN(img.Height))
                             img.Height = bitmap.Height;
                         var thumBitmap = bitmap.GetThumbnailImage(Convert.ToInt32(img.Width), Convert.ToInt32(img.Height), () => true, IntPtr.Zero);
-                        var tBitmapSource = Imaging.CreateBitmapSourceFromHBitmap(((Bitmap)thumBitmap).GetHbitmap(), IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+                        var hBitmap = ((Bitmap)thumBitmap).GetHbitmap();
+                        var tBitmapSource = Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+                        ExtensionImage.DeleteObject(hBitmap);
                         img.Source = tBitmapSource;
                     }
                 }
