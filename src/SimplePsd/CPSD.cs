@@ -75,8 +75,8 @@ namespace SimplePsd
         }
 
         /// <summary>
-        /// Reads the header, skips the colour-mode data (kept for the palette), the image resources
-        /// and the layers, then reads the merged image that follows them.
+        /// Reads the header and the colour-mode data (the palette of indexed files), skips the image
+        /// resources and the layers, then reads the merged image that follows them.
         /// </summary>
         int Read(BinaryReader reader)
         {
