@@ -93,7 +93,7 @@ namespace TELLAFEN.PhotoView
                     // extension, so the copy keeps that extension.
                     var extension = System.IO.Path.GetExtension(vm.CurrentImage);
 
-                    save.Filter = string.Format("图像文件(*.bmp,*.jpg,*.png,*.jpeg,*.gif)|{0}", extension);
+                    save.Filter = string.Format("图像文件(*.bmp,*.jpg,*.png,*.jpeg,*.gif)|*{0}", extension);
                     save.DefaultExt = extension;
                     if (save.ShowDialog() == true)
                     {
