@@ -13,7 +13,7 @@ namespace TELLAFEN.PhotoView.Helper
         /// </summary>
         public const int SW_SHOW = 5;
         public const uint SEE_MASK_INVOKEIDLIST = 12;
-        [DllImport("shell32.dll", EntryPoint = "ShellExecuteEx")]
+        [DllImport("shell32.dll", EntryPoint = "ShellExecuteEx", CharSet = CharSet.Unicode)]
         public static extern bool ShellExecuteEx(ref   ShellExecuteInfo lpExecInfo);
 
         /// <summary>

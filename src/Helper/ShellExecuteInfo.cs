@@ -1,11 +1,13 @@
 using System;
+using System.Runtime.InteropServices;
 
 namespace TELLAFEN.PhotoView.Helper
 {
     /// <summary>
-    /// Mirrors the native shell execute structure; cbSize must hold the marshalled size of this
-    /// struct before it is passed.
+    /// Mirrors the native wide-character shell execute structure; cbSize must hold the marshalled
+    /// size of this struct before it is passed.
     /// </summary>
+    [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
     public struct ShellExecuteInfo
     {
         public int cbSize;
@@ -16,13 +18,13 @@ namespace TELLAFEN.PhotoView.Helper
         public string lpParameters;
         public string lpDirectory;
         public int nShow;
-        public int hInstApp;
-        public int lpIDList;
+        public IntPtr hInstApp;
+        public IntPtr lpIDList;
         public string lpClass;
-        public int hkeyClass;
+        public IntPtr hkeyClass;
         public uint dwHotKey;
-        public int hIcon;
-        public int hProcess;
+        public IntPtr hIcon;
+        public IntPtr hProcess;
     }  
 
 }
