@@ -653,11 +653,15 @@ namespace TELLAFEN.PhotoView.ViewModel
                 {
                     System.Drawing.Bitmap cBitmap = new System.Drawing.Bitmap(CurrentImage);
                     // GDI+ bitmap is converted to a WPF BitmapSource through an HBITMAP, which
-                    // Clipboard.SetImage requires.
-                    BitmapSource ret = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(cBitmap.GetHbitmap(),
+                    // Clipboard.SetImage requires; WPF copies the pixels, so the HBITMAP is deleted
+                    // and the bitmap disposed, which frees the file, before the copy goes out.
+                    IntPtr hBitmap = cBitmap.GetHbitmap();
+                    BitmapSource ret = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(hBitmap,
                         IntPtr.Zero,
                         Int32Rect.Empty,
                         BitmapSizeOptions.FromEmptyOptions());
+                    ExtensionImage.DeleteObject(hBitmap);
+                    cBitmap.Dispose();
                     Clipboard.SetImage(ret);
                 }
             }
