@@ -109,7 +109,11 @@ namespace TELLAFEN.PhotoView
                             if (result == 0)
                             {
 
-                                var bitmap = System.Drawing.Image.FromHbitmap(cs.GetHBitmap());
+                                // FromHbitmap copies the picture, so the PSD loader's HBITMAP is
+                                // deleted at once.
+                                var psdHBitmap = cs.GetHBitmap();
+                                var bitmap = System.Drawing.Image.FromHbitmap(psdHBitmap);
+                                ExtensionImage.DeleteObject(psdHBitmap);
                                 var rotate = new Helper.Utility().Rotate(bitmap, vm.ImageAngle);
                                 // Output is always PNG, and every ".psd" in the chosen name
                                 // becomes ".png".

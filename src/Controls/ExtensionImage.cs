@@ -74,9 +74,13 @@ namespace TELLAFEN.PhotoView.Controls
                 // A nonzero result from Load leaves Source and size as they were.
                 if (result == 0)
                 {
-                    var bitmap = System.Drawing.Image.FromHbitmap(psd.GetHBitmap());
+                    // FromHbitmap copies the picture, so the PSD loader's HBITMAP is deleted at once.
+                    var psdHBitmap = psd.GetHBitmap();
+                    var bitmap = System.Drawing.Image.FromHbitmap(psdHBitmap);
+                    DeleteObject(psdHBitmap);
                     var ms = new MemoryStream();
                     bitmap.Save(ms, ImageFormat.Bmp);
+                    bitmap.Dispose();
 
                     var bitmapimage = new BitmapImage();
                     bitmapimage.BeginInit();

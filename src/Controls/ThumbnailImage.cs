@@ -50,7 +50,11 @@ namespace TELLAFEN.PhotoView.Controls
                             img.Width = psd.GetWidth();
                         if (double.IsNaN(img.Height))
                             img.Height = psd.GetHeight();
-                        var bitmap = System.Drawing.Image.FromHbitmap(psd.GetHBitmap());
+                        // FromHbitmap copies the picture, so the PSD loader's HBITMAP is deleted at
+                        // once.
+                        var psdHBitmap = psd.GetHBitmap();
+                        var bitmap = System.Drawing.Image.FromHbitmap(psdHBitmap);
+                        ExtensionImage.DeleteObject(psdHBitmap);
                         // The abort callback always returns true and is required by the API; it is
                         // not called for a full thumbnail.
                         var thumBitmap = bitmap.GetThumbnailImage(Convert.ToInt32(img.Width), Convert.ToInt32(img.Height), () => true, IntPtr.Zero);
@@ -61,6 +65,7 @@ namespace TELLAFEN.PhotoView.Controls
                         ExtensionImage.DeleteObject(hBitmap);
                         img.Source = tBitmapSource;
                         thumBitmap.Dispose();
+                        bitmap.Dispose();
                     }
                 }
                 else
@@ -78,6 +83,7 @@ namespace TELLAFEN.PhotoView.Controls
                         var tBitmapSource = Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
                         ExtensionImage.DeleteObject(hBitmap);
                         img.Source = tBitmapSource;
+                        thumBitmap.Dispose();
                     }
                 }
             }
