@@ -219,15 +219,15 @@ namespace SimplePsd
         public int biClrImportant;
     }
     /// <summary>
-    /// Fields are declared in the order left, right, top, bottom, and sequential layout maps them
-    /// to native memory in that order.
+    /// Fields are declared in the native order left, top, right, bottom, and sequential layout
+    /// maps them to native memory in that order.
     /// </summary>
     [StructLayout(LayoutKind.Sequential, Pack = 1)]
     public struct RECT
     {
         public int left;
-        public int right;
         public int top;
+        public int right;
         public int bottom;
     }
     [StructLayout(LayoutKind.Sequential, Pack = 1)]
