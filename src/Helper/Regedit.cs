@@ -48,9 +48,9 @@ namespace TELLAFEN.PhotoView.Helper
             // one argument.
             string commandValue = string.Format("\"{0}\" \"%1\"", applicationFile); //命令值
             RegistryKey classes = Registry.ClassesRoot;
-            // Opened read-only when it already exists; the writes below happen on its subkeys
-            // opened writable.
-            RegistryKey programKey = classes.OpenSubKey(programId);
+            // Opened writable when it already exists, since a missing shell subkey is created
+            // under it.
+            RegistryKey programKey = classes.OpenSubKey(programId, true);
             if (programKey == null)
             {
                 programKey = classes.CreateSubKey(programId, RegistryKeyPermissionCheck.ReadWriteSubTree);
@@ -79,8 +79,10 @@ namespace TELLAFEN.PhotoView.Helper
             // command.
             commandKey.SetValue(string.Empty, commandValue, RegistryValueKind.String);
 
+            commandKey.Close();
             openKey.Close();
             shellKey.Close();
+            programKey.Close();
             classes.Close();
             return true;
         }
@@ -192,15 +194,22 @@ namespace TELLAFEN.PhotoView.Helper
             persistentHandlerKey.Close();
 
             // UserChoice's ProgId is set to this program so it becomes the default opener for the
-            // extension.
-            RegistryKey userChoiceKey = JPEGKey.OpenSubKey("UserChoice", true);
-            if (userChoiceKey == null)
-                userChoiceKey = JPEGKey.CreateSubKey("UserChoice", RegistryKeyPermissionCheck.ReadWriteSubTree);
-
-            if (userChoiceKey != null)
+            // extension; a UserChoice key that Explorer protects cannot be opened for writing and
+            // is left as it is.
+            try
             {
-                userChoiceKey.SetValue("ProgId", programId, RegistryValueKind.String);
-                userChoiceKey.Close();
+                RegistryKey userChoiceKey = JPEGKey.OpenSubKey("UserChoice", true);
+                if (userChoiceKey == null)
+                    userChoiceKey = JPEGKey.CreateSubKey("UserChoice", RegistryKeyPermissionCheck.ReadWriteSubTree);
+
+                if (userChoiceKey != null)
+                {
+                    userChoiceKey.SetValue("ProgId", programId, RegistryValueKind.String);
+                    userChoiceKey.Close();
+                }
+            }
+            catch (System.Security.SecurityException)
+            {
             }
 
             openWithProgidsKey.Close();
