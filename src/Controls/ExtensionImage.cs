@@ -55,6 +55,10 @@ namespace TELLAFEN.PhotoView.Controls
             var extension = System.IO.Path.GetExtension(path);
             if (extension.Equals(".gif", StringComparison.CurrentCultureIgnoreCase))
             {
+                // The previous GIF's bitmap is no longer animated, so it is disposed before it is
+                // replaced.
+                if (img._bitmap != null)
+                    img._bitmap.Dispose();
                 // The file bytes are copied into memory so the file on disk is not held open while
                 // the animation runs.
                 img._bitmap = new System.Drawing.Bitmap(new MemoryStream(File.ReadAllBytes(path)));
