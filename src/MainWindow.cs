@@ -147,7 +147,7 @@ namespace TELLAFEN.PhotoView
                     if (System.IO.Path.GetExtension(vm.CurrentImage).Equals(".gif", StringComparison.CurrentCultureIgnoreCase))
                     {
                         // Any failure while decoding or writing frames is caught, and the export
-                        // stops without notice.
+                        // stops with an error message.
                         try
                         {
 
@@ -182,14 +182,15 @@ namespace TELLAFEN.PhotoView
                                         encoder.Save(stream);
                                         System.Drawing.Image img = new System.Drawing.Bitmap(stream);
                                         img.Save(string.Format(@"{0}\{1}_{2}{3}", directory, name, i, type));
+                                        img.Dispose();
                                         i++;
                                     }
                                 }
                             }
                         }
-                        catch (Exception)
+                        catch (Exception ex)
                         {
-
+                            Helper.Message.ShowError("导出失败", ex.Message);
                         }
                     }
                 }

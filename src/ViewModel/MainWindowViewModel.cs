@@ -736,11 +736,14 @@ namespace TELLAFEN.PhotoView.ViewModel
                     {
                         try
                         {
-                            // Deletion failures are ignored; the entry has already left the list
-                            // either way.
+                            // The entry has already left the list either way; a failed deletion
+                            // is told to the user.
                             File.Delete(imagePath);
                         }
-                        catch { }
+                        catch (Exception ex)
+                        {
+                            Message.ShowError("删除失败", ex.Message);
+                        }
                     }
                 }
             }
@@ -803,7 +806,7 @@ namespace TELLAFEN.PhotoView.ViewModel
             if (!String.IsNullOrEmpty(CurrentImage) && File.Exists(CurrentImage))
             {
                 string file = CurrentImage;
-                Bitmap img = new Bitmap(file);
+                using (Bitmap img = new Bitmap(file))
                 using (MemoryStream stream = new MemoryStream())
                 {
                     img.Save(stream, img.RawFormat);
