@@ -9,15 +9,12 @@ namespace TELLAFEN.PhotoView.Model
     {
         public string Name { get; set; }
 
-        /// <summary>
-        /// Backing field of ThumbnailImagePath, not of ImagePath.
-        /// </summary>
-        string imagePath;
+        string thumbnailImagePath;
         /// <summary>
         /// Raises change notification so the thumbnail can be loaded lazily; Update fills it from
         /// ImagePath when empty.
         /// </summary>
-        public string ThumbnailImagePath { get { return imagePath; } set { imagePath = value; this.RaisePropertyChanged("ThumbnailImagePath"); } }
+        public string ThumbnailImagePath { get { return thumbnailImagePath; } set { thumbnailImagePath = value; this.RaisePropertyChanged("ThumbnailImagePath"); } }
 
         public string ImagePath { get; set; }
 
