@@ -22,7 +22,7 @@ namespace TELLAFEN.PhotoView.Helper
             string programId = "TELLAFEN.PhotoView";
             //应用程序路径
             string applicationFile = Process.GetCurrentProcess().MainModule.FileName;
-            bool r = this.CreateProgram(programId, "open", applicationFile);
+            this.CreateProgram(programId, "open", applicationFile);
 
             //创建文件扩展名
             foreach (var item in extensions)
@@ -130,21 +130,21 @@ namespace TELLAFEN.PhotoView.Helper
             }
             currUser.Close();
 
-            RegistryKey classesEXKey2 = Registry.CurrentUser;
-            RegistryKey classesEXKey = classesEXKey2.OpenSubKey(@"SOFTWARE\Classes\");
-            if (classesEXKey != null)
+            RegistryKey currUserRoot = Registry.CurrentUser;
+            RegistryKey currUserClasses = currUserRoot.OpenSubKey(@"SOFTWARE\Classes\");
+            if (currUserClasses != null)
             {
                 // Only an extension already present under the per-user Classes key is changed;
                 // none is created there.
-                RegistryKey jpegExtKey = classesEXKey.OpenSubKey(extension, true);
-                if (jpegExtKey != null)
+                RegistryKey extensionKey = currUserClasses.OpenSubKey(extension, true);
+                if (extensionKey != null)
                 {
-                    jpegExtKey.SetValue("", programId, RegistryValueKind.String);
-                    jpegExtKey.Close();
+                    extensionKey.SetValue("", programId, RegistryValueKind.String);
+                    extensionKey.Close();
                 }
-                classesEXKey.Close();
+                currUserClasses.Close();
             }
-            classesEXKey2.Close();
+            currUserRoot.Close();
         }
 
         /// <summary>
@@ -155,20 +155,20 @@ namespace TELLAFEN.PhotoView.Helper
         void ExtensionAssociations(RegistryKey extensionParentKey, string extension, string programId)
         {
             // An extension not already present under this parent is skipped.
-            RegistryKey JPEGKey = extensionParentKey.OpenSubKey(extension, true);
-            if (JPEGKey == null)
+            RegistryKey extensionKey = extensionParentKey.OpenSubKey(extension, true);
+            if (extensionKey == null)
             {
                 return;
             }
-            RegistryKey openWithProgidsKey = JPEGKey.OpenSubKey("OpenWithProgids", true);
+            RegistryKey openWithProgidsKey = extensionKey.OpenSubKey("OpenWithProgids", true);
 
             if (openWithProgidsKey != null)
             {
                 // Existing OpenWithProgids is dropped and recreated, so it ends up listing only
                 // this program.
-                JPEGKey.DeleteSubKey("OpenWithProgids");
+                extensionKey.DeleteSubKey("OpenWithProgids");
             }
-            openWithProgidsKey = JPEGKey.CreateSubKey("OpenWithProgids", RegistryKeyPermissionCheck.ReadWriteSubTree);
+            openWithProgidsKey = extensionKey.CreateSubKey("OpenWithProgids", RegistryKeyPermissionCheck.ReadWriteSubTree);
 
             object o = openWithProgidsKey.GetValue(programId);
             if (o == null)
@@ -177,10 +177,10 @@ namespace TELLAFEN.PhotoView.Helper
                 openWithProgidsKey.SetValue(programId, new byte[0], RegistryValueKind.Unknown);
             }
 
-            RegistryKey persistentHandlerKey = JPEGKey.OpenSubKey("PersistentHandler", true);
+            RegistryKey persistentHandlerKey = extensionKey.OpenSubKey("PersistentHandler", true);
             if (persistentHandlerKey == null)
             {
-                persistentHandlerKey = JPEGKey.CreateSubKey("PersistentHandler", RegistryKeyPermissionCheck.ReadWriteSubTree);
+                persistentHandlerKey = extensionKey.CreateSubKey("PersistentHandler", RegistryKeyPermissionCheck.ReadWriteSubTree);
             }
 
             object persistentHandlerValue = persistentHandlerKey.GetValue(programId);
@@ -198,9 +198,9 @@ namespace TELLAFEN.PhotoView.Helper
             // is left as it is.
             try
             {
-                RegistryKey userChoiceKey = JPEGKey.OpenSubKey("UserChoice", true);
+                RegistryKey userChoiceKey = extensionKey.OpenSubKey("UserChoice", true);
                 if (userChoiceKey == null)
-                    userChoiceKey = JPEGKey.CreateSubKey("UserChoice", RegistryKeyPermissionCheck.ReadWriteSubTree);
+                    userChoiceKey = extensionKey.CreateSubKey("UserChoice", RegistryKeyPermissionCheck.ReadWriteSubTree);
 
                 if (userChoiceKey != null)
                 {
@@ -213,7 +213,7 @@ namespace TELLAFEN.PhotoView.Helper
             }
 
             openWithProgidsKey.Close();
-            JPEGKey.Close();
+            extensionKey.Close();
         }
     }
 }
