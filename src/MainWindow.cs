@@ -102,7 +102,7 @@ namespace TELLAFEN.PhotoView
                         if (extension.Equals(".psd", StringComparison.CurrentCultureIgnoreCase))
                         {
                             SimplePsd.CPSD cs = new SimplePsd.CPSD();//创建PSD对象
-                            int result = cs.Load((vm.CurrentImage));//加载PSD文件，如无法加载请检查文件格式 
+                            int result = cs.Load(vm.CurrentImage);//加载PSD文件，如无法加载请检查文件格式 
 
                             // Only a result of 0 writes a file; any other result skips saving
                             // without a message.
@@ -361,11 +361,9 @@ namespace TELLAFEN.PhotoView
         /// </summary>
         private void canvas_Drop(object sender, DragEventArgs e)
         {
-            System.Windows.IDataObject data = e.Data;
-            var d = e.Data.GetFormats();
             // FileNameW holds the dropped paths as a string array, and a drop without it returns
             // at once.
-            var files = (string[])((System.Windows.IDataObject)e.Data).GetData("FileNameW");
+            var files = (string[])e.Data.GetData("FileNameW");
             if (files == null || files.Length == 0)
                 return;
             var file = files[0];

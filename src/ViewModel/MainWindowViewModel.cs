@@ -647,7 +647,7 @@ namespace TELLAFEN.PhotoView.ViewModel
                     MemoryStream ms = new MemoryStream(Encoding.UTF8.GetBytes(sBuilder.ToString()));
                     // Passed as a stream so the UTF-8 bytes are written as-is under the HTML
                     // clipboard format.
-                    Clipboard.SetData("Html Format", (object)ms);
+                    Clipboard.SetData("Html Format", ms);
                 }
                 else
                 {
