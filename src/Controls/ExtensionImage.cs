@@ -121,7 +121,7 @@ namespace TELLAFEN.PhotoView.Controls
         {
             base.OnInitialized(e);
             Loaded += Image_Loaded;
-            Unloaded += AnimatedGIFControl_Unloaded;
+            Unloaded += Image_Unloaded;
         }
 
         private void Image_Loaded(object sender, RoutedEventArgs e)
@@ -133,7 +133,7 @@ namespace TELLAFEN.PhotoView.Controls
         /// Stopping on unload keeps the animator from calling back into a control that is off
         /// screen.
         /// </summary>
-        private void AnimatedGIFControl_Unloaded(object sender, RoutedEventArgs e)
+        private void Image_Unloaded(object sender, RoutedEventArgs e)
         {
             StopAnimate();
         }
