@@ -28,8 +28,7 @@ namespace TELLAFEN.PhotoView.Helper
             info.lpFile = lpFile;
             info.nShow = SW_SHOW;
             info.fMask = SEE_MASK_INVOKEIDLIST;
-            bool result = ShellExecuteEx(ref   info);
-            return result;
+            return ShellExecuteEx(ref info);
         }
     }
 }
